@@ -398,9 +398,9 @@ namespace JALVINO.WMS.WebApi
                 {
                     request.is_eliminate = data["is_eliminate"].ToObject<bool?>();
                 }
-                if (data["is_color"] != null)
+                if (data["use_date"] != null)
                 {
-                    request.use_date = data["is_color"].ToObject<string>();
+                    request.use_date = data["use_date"].ToObject<string>();
                 }
             }
 
