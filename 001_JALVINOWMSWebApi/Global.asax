@@ -1,0 +1,1 @@
+<%@ Application Inherits="JALVINO.WMS.WebApi.WebApiApplication" Language="C#" %>
