@@ -1,5 +1,4 @@
 using JALVINO.WMS.Application;
-using JALVINO.WMS.Application.Common;
 using JALVINO.WMS.WebApi;
 using Newtonsoft.Json.Linq;
 using System;
