@@ -148,6 +148,12 @@ namespace JALVINO.WMS.WebApi
 
             _appService.UpdateSetting(request, ref sbMsg);
 
+            if (sbMsg.Length > 0)
+            {
+                response.message = sbMsg.ToString();
+                response.success = false;
+            }
+
             return response;
         }
 
@@ -241,9 +247,9 @@ namespace JALVINO.WMS.WebApi
 
             if (data != null)
             {
-                request.item_no = data["item_no"].ToObject<IList<string>>();
-                request.branch_no = data["branch_no"].ToObject<string>();
-                request.use_date = data["use_date"].ToObject<string>();
+                request.item_no = data["item_no"]?.ToObject<IList<string>>();
+                request.branch_no = data["branch_no"]?.ToObject<string>();
+                request.use_date = data["use_date"]?.ToObject<string>();
             }
 
             var rst = _appService.QueryPlanPrice(request, ref sbMsg);
@@ -275,9 +281,9 @@ namespace JALVINO.WMS.WebApi
 
             if (data != null)
             {
-                request.item_no = data["item_no"].ToObject<IList<string>>();
-                request.branch_no = data["branch_no"].ToObject<string>();
-                request.use_date = data["use_date"].ToObject<string>();
+                request.item_no = data["item_no"]?.ToObject<IList<string>>();
+                request.branch_no = data["branch_no"]?.ToObject<string>();
+                request.use_date = data["use_date"]?.ToObject<string>();
             }
 
             var rst = _appService.QueryPlanDateRange(request, ref sbMsg);
@@ -309,15 +315,15 @@ namespace JALVINO.WMS.WebApi
 
             if (data != null)
             {
-                request.sheet_no = data["sheet_no"].ToObject<string>();
-                request.branch_no = data["branch_no"].ToObject<string>();
-                request.begin_date = data["begin_date"].ToObject<string>();
-                request.end_date = data["end_date"].ToObject<string>();
-                request.is_approved = data["is_approved"].ToObject<bool>();
-                request.page_index = data["page_index"].ToObject<int?>();
-                request.page_size = data["page_size"].ToObject<int?>();
+                request.sheet_no = data["sheet_no"]?.ToObject<string>();
+                request.branch_no = data["branch_no"]?.ToObject<string>();
+                request.begin_date = data["begin_date"]?.ToObject<string>();
+                request.end_date = data["end_date"]?.ToObject<string>();
+                request.is_approved = data["is_approved"]?.ToObject<bool>() ?? false;
+                request.page_index = data["page_index"]?.ToObject<int?>();
+                request.page_size = data["page_size"]?.ToObject<int?>();
 
-                request.trans = data["trans"].ToObject<JALVINO.WMS.Application.Models.SheetTypeEnum>();
+                request.trans = data["trans"]?.ToObject<JALVINO.WMS.Application.Models.SheetTypeEnum>() ?? default(JALVINO.WMS.Application.Models.SheetTypeEnum);
             }
 
             var rst = _appService.QuerySheetMasters(request, ref sbMsg);
@@ -349,12 +355,12 @@ namespace JALVINO.WMS.WebApi
 
             if (data != null)
             {
-                request.sheet_no = data["sheet_no"].ToObject<string>();
-                request.branch_no = data["branch_no"].ToObject<string>();
-                request.is_eliminate = data["is_eliminate"].ToObject<bool>();
-                request.is_color = data["is_color"].ToObject<bool>();
+                request.sheet_no = data["sheet_no"]?.ToObject<string>();
+                request.branch_no = data["branch_no"]?.ToObject<string>();
+                request.is_eliminate = data["is_eliminate"]?.ToObject<bool>() ?? false;
+                request.is_color = data["is_color"]?.ToObject<bool>() ?? false;
 
-                request.trans = data["trans"].ToObject<JALVINO.WMS.Application.Models.SheetTypeEnum>();
+                request.trans = data["trans"]?.ToObject<JALVINO.WMS.Application.Models.SheetTypeEnum>() ?? default(JALVINO.WMS.Application.Models.SheetTypeEnum);
             }
 
             var rst = _appService.QuerySheetDetails(request, ref sbMsg);
@@ -887,11 +893,13 @@ namespace JALVINO.WMS.WebApi
 
                 pdfFilePath = System.Web.HttpContext.Current.Request.PhysicalApplicationPath + "ExportFiles\\" + filename + ".pdf";
 
-                var process = System.Diagnostics.Process.Start(
+                using (var process = System.Diagnostics.Process.Start(
                     wkhtmltopdfPath,
                     "--disable-smart-shrinking --dpi 150 --page-size A4 --no-background --margin-left 0 --margin-top 0mm  --margin-right 0mm --margin-bottom 0mm " + webPageUrl + " \"" + pdfFilePath + "\""
-                    );
-                process.WaitForExit();
+                    ))
+                {
+                    process.WaitForExit();
+                }
             }
             catch (Exception ex)
             {

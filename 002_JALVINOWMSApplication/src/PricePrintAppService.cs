@@ -211,8 +211,8 @@ namespace JALVINO.WMS.Application
             sqlparams.Add(new SqlParameter("@branch_no", request.branch_no ?? string.Empty));
             sqlparams.Add(new SqlParameter("@usedate", request.use_date ?? string.Empty));
             // item_no is joined into one comma-separated string. For example, ["A1","B2"] becomes
-            // "A1,B2". A null item_no makes string.Join throw ArgumentNullException.
-            sqlparams.Add(new SqlParameter("@item_nos", string.Join(",", request.item_no)));
+            // "A1,B2"; a null item_no becomes "".
+            sqlparams.Add(new SqlParameter("@item_nos", string.Join(",", request.item_no ?? new List<string>())));
             string strsql = "exec pr_fjxt_p_query_plan_price @branch_no=@branch_no,@usedate=@usedate,@item_nos=@item_nos";
 
             DataTable dt = DBHelper.GetData(strsql, sqlparams.ToArray());
@@ -232,8 +232,8 @@ namespace JALVINO.WMS.Application
             List<SqlParameter> sqlparams = new List<SqlParameter>();
             sqlparams.Add(new SqlParameter("@branch_no", request.branch_no ?? string.Empty));
             sqlparams.Add(new SqlParameter("@usedate", request.use_date ?? string.Empty));
-            // Same comma-joined item list as in QueryPlanPrice. A null item_no throws here too.
-            sqlparams.Add(new SqlParameter("@item_nos", string.Join(",", request.item_no)));
+            // Same comma-joined item list as in QueryPlanPrice.
+            sqlparams.Add(new SqlParameter("@item_nos", string.Join(",", request.item_no ?? new List<string>())));
             string strsql = "exec pr_fjxt_p_query_plan_date_range @branch_no=@branch_no,@usedate=@usedate,@item_nos=@item_nos";
 
             DataTable dt = DBHelper.GetData(strsql, sqlparams.ToArray());
