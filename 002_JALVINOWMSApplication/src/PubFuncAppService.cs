@@ -5,6 +5,7 @@ using JALVINO.WMS.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -140,56 +141,59 @@ namespace JALVINO.WMS.Application
         public System.Data.DataTable InsertPickingItemsFJXT(List<PickingVoucherDetail> list, out string errorMsg)
         {
             errorMsg = string.Empty;
-            var sqlTran = DBHelper.BeginSQLTrans();
-            try
+            using (var sqlTran = DBHelper.BeginSQLTrans())
+            using (sqlTran.Connection)
             {
-                if (list != null && list.Count > 0)
+                try
                 {
-                    for (int i = 0; i < list.Count; i++)
+                    if (list != null && list.Count > 0)
                     {
-                        var item = list[i];
-                        SqlParameter[] parameters =
+                        for (int i = 0; i < list.Count; i++)
                         {
-                            new SqlParameter("@sheet_no",item.sheet_no ?? string.Empty),
-                            new SqlParameter("@voucher_no",item.voucher_no ?? string.Empty),
-                            new SqlParameter("@d_branch_no",item.d_branch_no ?? string.Empty),
-                            new SqlParameter("@item_no",item.item_no ?? string.Empty),
-                            new SqlParameter("@real_qty",item.real_qty ?? 0m),
-                            new SqlParameter("@large_qty",item.large_qty ?? 0m)
-                            ,new SqlParameter("@org_real_qty",item.org_real_qty ?? 0m)
-                            ,new SqlParameter("@branch_no",item.branch_no ?? string.Empty)
-                            ,new SqlParameter("@auto_sheettype",item.auto_sheettype ?? string.Empty)
-                            ,new SqlParameter("@auto_custno",item.auto_custno ?? string.Empty)
-                            ,new SqlParameter("@auto_dbranchno",item.auto_dbranchno ?? string.Empty)
-                        };
-                        var flowId = DBHelper.GetSingle(@"exec pr_fjxt_insert_jh_detail 
-                                                            @sheet_no=@sheet_no,
-                                                            @voucher_no=@voucher_no,
-                                                            @d_branch_no=@d_branch_no,
-                                                            @item_no=@item_no,
-                                                            @real_qty=@real_qty,
-                                                            @large_qty=@large_qty,
-                                                            @org_real_qty=@org_real_qty,
-                                                            @branch_no=@branch_no,
-                                                            @auto_sheettype=@auto_sheettype,
-                                                            @auto_custno=@auto_custno,
-                                                            @auto_dbranchno=@auto_dbranchno,
-                                                            @ret_flag='1'",
-                                                            parameters,
-                                                            sqlTran);
-                        // Non-numeric or null results are converted through TryDec before being
-                        // stored on the item.
-                        item.flow_id = SIString.TryDec(flowId);
+                            var item = list[i];
+                            SqlParameter[] parameters =
+                            {
+                                new SqlParameter("@sheet_no",item.sheet_no ?? string.Empty),
+                                new SqlParameter("@voucher_no",item.voucher_no ?? string.Empty),
+                                new SqlParameter("@d_branch_no",item.d_branch_no ?? string.Empty),
+                                new SqlParameter("@item_no",item.item_no ?? string.Empty),
+                                new SqlParameter("@real_qty",item.real_qty ?? 0m),
+                                new SqlParameter("@large_qty",item.large_qty ?? 0m)
+                                ,new SqlParameter("@org_real_qty",item.org_real_qty ?? 0m)
+                                ,new SqlParameter("@branch_no",item.branch_no ?? string.Empty)
+                                ,new SqlParameter("@auto_sheettype",item.auto_sheettype ?? string.Empty)
+                                ,new SqlParameter("@auto_custno",item.auto_custno ?? string.Empty)
+                                ,new SqlParameter("@auto_dbranchno",item.auto_dbranchno ?? string.Empty)
+                            };
+                            var flowId = DBHelper.GetSingle(@"exec pr_fjxt_insert_jh_detail 
+                                                                @sheet_no=@sheet_no,
+                                                                @voucher_no=@voucher_no,
+                                                                @d_branch_no=@d_branch_no,
+                                                                @item_no=@item_no,
+                                                                @real_qty=@real_qty,
+                                                                @large_qty=@large_qty,
+                                                                @org_real_qty=@org_real_qty,
+                                                                @branch_no=@branch_no,
+                                                                @auto_sheettype=@auto_sheettype,
+                                                                @auto_custno=@auto_custno,
+                                                                @auto_dbranchno=@auto_dbranchno,
+                                                                @ret_flag='1'",
+                                                                parameters,
+                                                                sqlTran);
+                            // Non-numeric or null results are converted through TryDec before being
+                            // stored on the item.
+                            item.flow_id = SIString.TryDec(flowId);
+                        }
+                        sqlTran.Commit();
                     }
-                    sqlTran.Commit();
                 }
-            }
-            catch (Exception e)
-            {
-                // The database inserts are undone, but flow_id values already assigned to earlier
-                // items remain on the objects.
-                sqlTran.Rollback();
-                errorMsg = $"执行异常:{e.Message}";
+                catch (Exception e)
+                {
+                    // The database inserts are undone, but flow_id values already assigned to earlier
+                    // items remain on the objects.
+                    sqlTran.Rollback();
+                    errorMsg = $"执行异常:{e.Message}";
+                }
             }
             return list.ToDataTable();
         }
@@ -202,84 +206,87 @@ namespace JALVINO.WMS.Application
         {
             bool result = true;
             errorMsg = string.Empty;
-            var sqlTran = DBHelper.BeginSQLTrans();
-            try
+            using (var sqlTran = DBHelper.BeginSQLTrans())
+            using (sqlTran.Connection)
             {
-                if (list != null && list.Count > 0)
+                try
                 {
-                    // The dictionary is keyed by parameter-array instance, so repeated identical
-                    // SQL text still yields separate entries.
-                    Dictionary<SqlParameter[], string> dic = new Dictionary<SqlParameter[], string>();
-                    for (int i = 0; i < list.Count; i++)
+                    if (list != null && list.Count > 0)
                     {
-                        var item = list[i];
+                        // The dictionary is keyed by parameter-array instance, so repeated identical
+                        // SQL text still yields separate entries.
+                        Dictionary<SqlParameter[], string> dic = new Dictionary<SqlParameter[], string>();
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            var item = list[i];
 
-                        // A null org_real_qty does not equal 0, so such a line takes the update
-                        // path.
-                        if (item.flow_id == 0 && item.org_real_qty == 0)
-                        {
-                            SqlParameter[] parameters =
-                        {
-                            new SqlParameter("@sheet_no",item.sheet_no ?? string.Empty),
-                            new SqlParameter("@voucher_no",item.voucher_no ?? string.Empty),
-                            new SqlParameter("@d_branch_no",item.d_branch_no ?? string.Empty),
-                            new SqlParameter("@item_no",item.item_no ?? string.Empty),
-                            new SqlParameter("@real_qty",item.real_qty ?? 0m),
-                            new SqlParameter("@large_qty",item.large_qty ?? 0m)
-                            ,new SqlParameter("@org_real_qty",item.org_real_qty ?? 0m)
-                            ,new SqlParameter("@branch_no",item.branch_no ?? string.Empty)
-                            ,new SqlParameter("@auto_sheettype",item.auto_sheettype ?? string.Empty)
-                            ,new SqlParameter("@auto_custno",item.auto_custno ?? string.Empty)
-                            ,new SqlParameter("@auto_dbranchno",item.auto_dbranchno ?? string.Empty)
-                        };
-                            dic.Add(parameters, @"exec pr_fjxt_insert_jh_detail 
-                                                            @sheet_no=@sheet_no,
-                                                            @voucher_no=@voucher_no,
-                                                            @d_branch_no=@d_branch_no,
-                                                            @item_no=@item_no,
-                                                            @real_qty=@real_qty,
-                                                            @large_qty=@large_qty,
-                                                            @org_real_qty=@org_real_qty,
-                                                            @branch_no=@branch_no,
-                                                            @auto_sheettype=@auto_sheettype,
-                                                            @auto_custno=@auto_custno,
-                                                            @auto_dbranchno=@auto_dbranchno,
-                                                            @ret_flag='0'");
-                            continue;
+                            // A null org_real_qty does not equal 0, so such a line takes the update
+                            // path.
+                            if (item.flow_id == 0 && item.org_real_qty == 0)
+                            {
+                                SqlParameter[] parameters =
+                            {
+                                new SqlParameter("@sheet_no",item.sheet_no ?? string.Empty),
+                                new SqlParameter("@voucher_no",item.voucher_no ?? string.Empty),
+                                new SqlParameter("@d_branch_no",item.d_branch_no ?? string.Empty),
+                                new SqlParameter("@item_no",item.item_no ?? string.Empty),
+                                new SqlParameter("@real_qty",item.real_qty ?? 0m),
+                                new SqlParameter("@large_qty",item.large_qty ?? 0m)
+                                ,new SqlParameter("@org_real_qty",item.org_real_qty ?? 0m)
+                                ,new SqlParameter("@branch_no",item.branch_no ?? string.Empty)
+                                ,new SqlParameter("@auto_sheettype",item.auto_sheettype ?? string.Empty)
+                                ,new SqlParameter("@auto_custno",item.auto_custno ?? string.Empty)
+                                ,new SqlParameter("@auto_dbranchno",item.auto_dbranchno ?? string.Empty)
+                            };
+                                dic.Add(parameters, @"exec pr_fjxt_insert_jh_detail 
+                                                                @sheet_no=@sheet_no,
+                                                                @voucher_no=@voucher_no,
+                                                                @d_branch_no=@d_branch_no,
+                                                                @item_no=@item_no,
+                                                                @real_qty=@real_qty,
+                                                                @large_qty=@large_qty,
+                                                                @org_real_qty=@org_real_qty,
+                                                                @branch_no=@branch_no,
+                                                                @auto_sheettype=@auto_sheettype,
+                                                                @auto_custno=@auto_custno,
+                                                                @auto_dbranchno=@auto_dbranchno,
+                                                                @ret_flag='0'");
+                                continue;
+                            }
+
+                            SqlParameter[] parameters1 = {
+                                new SqlParameter("@flow_id",item.flow_id),
+                                new SqlParameter("@sheet_no",item.sheet_no ?? string.Empty),
+                                new SqlParameter("@real_qty",item.real_qty ?? 0m),
+                                new SqlParameter("@large_qty",item.large_qty ?? 0m),
+                                new SqlParameter("@item_state",item.item_state ?? string.Empty),
+                            };
+                            dic.Add(parameters1, @"exec pr_fjxt_update_jh_detail 
+                                                                @sheet_no=@sheet_no,
+    	                                                        @real_qty=@real_qty,
+    	                                                        @large_qty=@large_qty,
+    	                                                        @item_state=@item_state,
+    	                                                        @flow_id=@flow_id");
                         }
-
-                        SqlParameter[] parameters1 = {
-                            new SqlParameter("@flow_id",item.flow_id),
-                            new SqlParameter("@sheet_no",item.sheet_no),
-                            new SqlParameter("@real_qty",item.real_qty),
-                            new SqlParameter("@large_qty",item.large_qty),
-                            new SqlParameter("@item_state",item.item_state),
-                        };
-                        dic.Add(parameters1, @"exec pr_fjxt_update_jh_detail 
-                                                            @sheet_no=@sheet_no,
-	                                                        @real_qty=@real_qty,
-	                                                        @large_qty=@large_qty,
-	                                                        @item_state=@item_state,
-	                                                        @flow_id=@flow_id");
-                    }
-                    // A total of zero affected rows counts as failure and rolls back the whole
-                    // batch.
-                    if (DBHelper.ExecuteSqlTran(dic, sqlTran) > 0)
-                    {
-                        sqlTran.Commit();
-                    }
-                    else
-                    {
-                        sqlTran.Rollback();
-                        result = false;
+                        // A total of zero affected rows counts as failure and rolls back the whole
+                        // batch.
+                        if (DBHelper.ExecuteSqlTran(dic, sqlTran) > 0)
+                        {
+                            sqlTran.Commit();
+                        }
+                        else
+                        {
+                            sqlTran.Rollback();
+                            result = false;
+                        }
                     }
                 }
-            }
-            catch (Exception e)
-            {
-                result = false;
-                sqlTran.Rollback();
-                errorMsg = $"执行异常:{e.Message}";
+                catch (Exception e)
+                {
+                    result = false;
+                    sqlTran.Rollback();
+                    errorMsg = $"执行异常:{e.Message}";
+                }
             }
             return result;
         }
@@ -300,12 +307,13 @@ namespace JALVINO.WMS.Application
             var INIUpdate = new Dictionary<string, string>();
 
             using (var sqlTran = DBHelper.BeginSQLTrans())
+            using (sqlTran.Connection)
             {
                 try
                 {
                     foreach (FileInfo file in files)
                     {
-                        ExecuteSqlFile(file.FullName);
+                        ExecuteSqlFile(file.FullName, sqlTran);
                         // A file is recorded only after it runs without throwing, so the count
                         // equals the number of completed files.
                         INIUpdate.Add(file.Name, "ok");
@@ -323,9 +331,10 @@ namespace JALVINO.WMS.Application
 
         /// <summary>
         /// Splits the script on lines that are only "GO" in any case, because GO is a batch
-        /// separator and not T-SQL. Blank lines are dropped, and each batch runs separately.
+        /// separator and not T-SQL. Blank lines are dropped, and each batch runs separately in the
+        /// upgrade's transaction.
         /// </summary>
-        private void ExecuteSqlFile(string sqlFilePath)
+        private void ExecuteSqlFile(string sqlFilePath, DbTransaction sqlTran)
         {
             string sqlText = "";
             try
@@ -345,7 +354,7 @@ namespace JALVINO.WMS.Application
 
                                 if (CanExcute(sqlText))
                                 {
-                                    DBHelper.ExecuteSql(sqlText);
+                                    DBHelper.ExecuteSql(sqlText, sqlTran);
                                 }
                                 sqlList.Clear();
                             }
@@ -366,7 +375,7 @@ namespace JALVINO.WMS.Application
 
                         if (CanExcute(sqlText))
                         {
-                            DBHelper.ExecuteSql(sqlText);
+                            DBHelper.ExecuteSql(sqlText, sqlTran);
                         }
                         sqlList.Clear();
                     }

@@ -260,7 +260,7 @@ namespace SqlServerStandIn
                 cmd.CommandText = Translate(CommandText);
                 foreach (SqlParameter p in _parameters)
                 {
-                    cmd.Parameters.AddWithValue(p.ParameterName.StartsWith("@") ? p.ParameterName : "@" + p.ParameterName, p.Value ?? DBNull.Value);
+                    cmd.Parameters.AddWithValue(p.ParameterName.StartsWith("@") ? p.ParameterName : "@" + p.ParameterName, Supplied(p));
                 }
             }
             return cmd;
@@ -273,7 +273,17 @@ namespace SqlServerStandIn
             {
                 throw new InvalidOperationException("Must declare the scalar variable \"" + reference + "\".");
             }
-            return p.Value ?? DBNull.Value;
+            return Supplied(p);
+        }
+
+        /// <summary>As SqlClient: a parameter whose Value is null is not sent; DBNull.Value sends NULL.</summary>
+        private static object Supplied(SqlParameter p)
+        {
+            if (p.Value == null)
+            {
+                throw new InvalidOperationException("The parameterized query expects the parameter '" + p.ParameterName + "', which was not supplied.");
+            }
+            return p.Value;
         }
 
         /// <summary>A table-valued parameter, readable in the body under its name.</summary>

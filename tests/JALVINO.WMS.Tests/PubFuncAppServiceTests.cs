@@ -91,6 +91,12 @@ namespace JALVINO.WMS.Tests
             Assert.Equal(5m, rows[0]["real_qty"]);
             Assert.Equal("1", rows[0]["item_state"]);
 
+            Assert.True(_service.UpdatePickingItemsFJXT(new List<PickingVoucherDetail>
+            {
+                new PickingVoucherDetail { flow_id = 1m, sheet_no = "JH1", real_qty = 6m }
+            }, out error), error);
+            Assert.Equal(6m, DBHelper.GetSingle("SELECT real_qty FROM t_jh_detail WHERE flow_id = 1"));
+
             Assert.False(_service.UpdatePickingItemsFJXT(new List<PickingVoucherDetail>
             {
                 new PickingVoucherDetail { flow_id = 9m, sheet_no = "JH1", real_qty = 1m, large_qty = 1m, item_state = "2" }
@@ -98,12 +104,13 @@ namespace JALVINO.WMS.Tests
         }
 
         [Fact]
-        public void UpgradeDb_gives_false_when_a_script_fails()
+        public void UpgradeDb_gives_false_and_undoes_the_batches_before_a_script_fails()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "wms-upgrade-test")).FullName;
-            File.WriteAllText(Path.Combine(folder, "bad.sql"), "CREATE TABLE t_branch (branch_no varchar(20))\nGO\n");
+            File.WriteAllText(Path.Combine(folder, "bad.sql"), "INSERT INTO t_branch (branch_no) VALUES ('B9')\nGO\nCREATE TABLE t_branch (branch_no varchar(20))\nGO\n");
 
             Assert.False(_service.UpgradeDb(folder));
+            Assert.Equal(1, DBHelper.GetData("SELECT * FROM t_branch").Rows.Count);
         }
     }
 }

@@ -73,8 +73,17 @@ namespace JALVINO.WMS.Application.Common
             }
         }
 
+        public static int ExecuteSql(string sql, DbTransaction trans)
+        {
+            using (DbCommand cmd = CreateCommand(trans.Connection, trans, sql, null))
+            {
+                return cmd.ExecuteNonQuery();
+            }
+        }
+
         /// <summary>
-        /// A transaction on a newly opened connection; the caller commits or rolls it back.
+        /// A transaction on a newly opened connection; the caller commits or rolls it back, and
+        /// disposes it and its Connection.
         /// </summary>
         public static DbTransaction BeginSQLTrans()
         {
