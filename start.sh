@@ -6,12 +6,12 @@ set -euo pipefail
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1))}
-APP=$PWD/001_JALVINOWMSWebApi
+APP=$PWD/JALVINO.WMS.WebApi
 dotnet build Backend.slnx
 cp stubs/SqlServerStandIn/bin/Debug/net48/SqlServerStandIn.exe "$APP/bin/"
 mkdir -p "$APP/App_Data" "$APP/ExportFiles" "$APP/Tools/wkhtmltopdf"
 cp stubs/wkhtmltopdf.exe "$APP/Tools/wkhtmltopdf/"
-[ -f "$APP/App_Data/wms.db" ] || mono "$APP/bin/SqlServerStandIn.exe" "$APP/App_Data/wms.db" 002_JALVINOWMSApplication/Sql
+[ -f "$APP/App_Data/wms.db" ] || mono "$APP/bin/SqlServerStandIn.exe" "$APP/App_Data/wms.db" JALVINO.WMS.Application/Sql
 RUN=$(mktemp -d)
 sed "s|@RUN@|$RUN|g; s|@PORT@|$PORT|; s|@FCGI_PORT@|$FCGI_PORT|; s|@APP@|$APP|" stubs/nginx.conf > "$RUN/nginx.conf"
 trap 'kill $(jobs -p) 2>/dev/null; wait; rm -rf "$RUN"' EXIT

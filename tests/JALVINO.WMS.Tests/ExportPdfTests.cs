@@ -16,7 +16,7 @@ namespace JALVINO.WMS.Tests
     /// </summary>
     public class ExportPdfTests
     {
-        private static readonly string App = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_JALVINOWMSWebApi"));
+        private static readonly string App = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../JALVINO.WMS.WebApi"));
 
         [Fact]
         public void ExportPdf_returns_the_sheets_page_as_a_pdf()
