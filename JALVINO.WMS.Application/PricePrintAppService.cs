@@ -51,12 +51,12 @@ namespace JALVINO.WMS.Application
 
             #region 解密验证该appid下的key
 
-            PricePrintQueryAppInfoRequest p1 = new PricePrintQueryAppInfoRequest
+            PricePrintQueryAppInfoRequest appInfoRequest = new PricePrintQueryAppInfoRequest
             {
                 app_code = request.app_id
             };
 
-            PricePrintAppInfoDTO info = QueryAppInfo(p1);
+            PricePrintAppInfoDTO info = QueryAppInfo(appInfoRequest);
             // Both a missing app record and one with an empty auth_token are rejected with the
             // same message.
             if (info == null || string.IsNullOrEmpty(info.auth_token))
@@ -67,9 +67,9 @@ namespace JALVINO.WMS.Application
             // Both sides are decrypted before they are compared, so the stored auth_token and the
             // supplied app_key only need to decrypt to the same value. Their encrypted text may
             // differ.
-            var key1 = SIConverter.Decrypt(info.auth_token);
-            var key2 = SIConverter.Decrypt(request.app_key);
-            if (!key1.Equals(key2))
+            var storedKey = SIConverter.Decrypt(info.auth_token);
+            var suppliedKey = SIConverter.Decrypt(request.app_key);
+            if (!storedKey.Equals(suppliedKey))
             {
                 throw new ArgumentException("所提供的app_key不匹配");
             }
@@ -112,9 +112,6 @@ namespace JALVINO.WMS.Application
         /// <returns></returns>
         public PricePrintAppInfoDTO QueryAppInfo(PricePrintQueryAppInfoRequest request)
         {
-            PricePrintAppInfoDTO response = new PricePrintAppInfoDTO();
-
-
             string cmdText = "exec pr_fjxt_p_query_appinfo @app_code=@app_code";
 
             List<SqlParameter> sqlparams = new List<SqlParameter>();
@@ -124,8 +121,7 @@ namespace JALVINO.WMS.Application
 
             // Only the first row is used. When the procedure returns no rows, the result is null,
             // and callers must check for that.
-            response = DBHelper.GetData(cmdText, sqlparams.ToArray()).ToList<PricePrintAppInfoDTO>().FirstOrDefault();
-            return response;
+            return DBHelper.GetData(cmdText, sqlparams.ToArray()).ToList<PricePrintAppInfoDTO>().FirstOrDefault();
         }
 
         /// <summary>
@@ -154,7 +150,7 @@ namespace JALVINO.WMS.Application
         /// <returns></returns>
         public void UpdateSetting(PricePrintUpdateSettingRequest request, ref StringBuilder message)
         {
-            string strsql = string.Format("exec pr_fjxt_set_sys_var_value @sys_var_id=@sys_var_id,@sys_var_value=@sys_var_value");
+            string strsql = "exec pr_fjxt_set_sys_var_value @sys_var_id=@sys_var_id,@sys_var_value=@sys_var_value";
 
             SqlParameter[] sqlparams = new SqlParameter[]{
                     new SqlParameter("@sys_var_id", request.sys_var_id ?? string.Empty),
@@ -170,14 +166,12 @@ namespace JALVINO.WMS.Application
         /// <returns></returns>
         public List<PricePrintQueryBranchsDTO> QueryBranchs(PricePrintQueryBranchsRequest request, ref StringBuilder message)
         {
-            List<PricePrintQueryBranchsDTO> list = new List<PricePrintQueryBranchsDTO>();
-
             string strsql = "exec pr_fjxt_p_query_branchs @branch_no=@branch_no,@branch_clsno=@branch_clsno";
             List<SqlParameter> sqlparams = new List<SqlParameter>();
             sqlparams.Add(new SqlParameter("@branch_no", request.branch_no ?? string.Empty));
             sqlparams.Add(new SqlParameter("@branch_clsno", request.branch_clsno ?? string.Empty));
             DataTable dt = DBHelper.GetData(strsql, sqlparams.ToArray());
-            list = dt.ToList<PricePrintQueryBranchsDTO>();
+            var list = dt.ToList<PricePrintQueryBranchsDTO>();
             return list;
         }
 
@@ -477,11 +471,9 @@ namespace JALVINO.WMS.Application
         /// <returns></returns>
         public List<PricePrintBasecodeTypesDTO> QueryBasecodeTypes(ref StringBuilder message)
         {
-            List<PricePrintBasecodeTypesDTO> list = new List<PricePrintBasecodeTypesDTO>();
-
             string strsql = "exec pr_fjxt_p_query_basecode_types";
             DataTable dt = DBHelper.GetData(strsql);
-            list = dt.ToList<PricePrintBasecodeTypesDTO>();
+            var list = dt.ToList<PricePrintBasecodeTypesDTO>();
             return list;
         }
 
@@ -539,10 +531,10 @@ namespace JALVINO.WMS.Application
             sqlparams.Add(new SqlParameter("@create_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
             sqlparams.Add(new SqlParameter("@oper_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
             sqlparams.Add(new SqlParameter("@sheet_no", sheetNo ?? string.Empty));
-            int i = DBHelper.ExecuteSql(strsql, sqlparams.ToArray());
+            int rows = DBHelper.ExecuteSql(strsql, sqlparams.ToArray());
             // Success means at least one row was affected. When the sheet has no job row, this
             // returns false.
-            return i > 0 ? true : false;
+            return rows > 0;
         }
 
         /// <summary>
@@ -593,8 +585,8 @@ namespace JALVINO.WMS.Application
             sqlparams.Add(new SqlParameter("@oper_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
 
             // Returns true only if the insert procedure reports affected rows.
-            int i = DBHelper.ExecuteSql(strsql, sqlparams.ToArray());
-            return i > 0 ? true : false;
+            int rows = DBHelper.ExecuteSql(strsql, sqlparams.ToArray());
+            return rows > 0;
 
         }
 

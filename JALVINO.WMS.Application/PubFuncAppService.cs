@@ -31,17 +31,17 @@ namespace JALVINO.WMS.Application
                 // The procedure name is placed into the statement text directly, so only names
                 // configured in t_api_func for this func id reach the exec.
                 sbSql.Append($"exec {procedureName} ");
-                DataTable dic = GetProcedureInfo(procedureName);
+                DataTable procedureInfo = GetProcedureInfo(procedureName);
                 // The LEFT JOIN returns at least one row for any existing procedure, even one with
                 // no parameters, so no rows means no procedure of that name exists.
-                if (dic == null || dic.Rows.Count <= 0)
+                if (procedureInfo == null || procedureInfo.Rows.Count <= 0)
                 {
                     throw new Exception("获取对应存储过程失败");
                 }
 
                 StringBuilder sbError = new StringBuilder();
-                List<SqlParameter> tems = new List<SqlParameter>();
-                foreach (DataRow row in dic.Rows)
+                List<SqlParameter> sqlparams = new List<SqlParameter>();
+                foreach (DataRow row in procedureInfo.Rows)
                 {
                     // Skip the single empty-name row that the LEFT JOIN produces for a procedure
                     // with no input parameters.
@@ -63,11 +63,11 @@ namespace JALVINO.WMS.Application
                             // sys.parameters reports.
                             if (paramName.StartsWith("tbl_"))
                             {
-                                var paramValue = (data[paramName].ToList()).ToDataTable();
+                                var paramValue = data[paramName].ToList().ToDataTable();
                                 SqlParameter sqlParameter = new SqlParameter($"@{paramName}", SqlDbType.Structured);
                                 sqlParameter.Value = paramValue;
                                 sqlParameter.TypeName = row["type_name"].ToString();
-                                tems.Add(sqlParameter);
+                                sqlparams.Add(sqlParameter);
                                 // Arguments are passed by name, so their order in the JSON or in
                                 // the catalog does not matter. The trailing comma is trimmed
                                 // before execution.
@@ -78,7 +78,7 @@ namespace JALVINO.WMS.Application
                                 // Scalar values are sent as text and converted by SQL Server to
                                 // the declared parameter type.
                                 var paramValue = data[paramName].ToString();
-                                tems.Add(new SqlParameter($"@{paramName}", paramValue));
+                                sqlparams.Add(new SqlParameter($"@{paramName}", paramValue));
                                 sbSql.Append($"@{paramName} = @{paramName},");
                             }
                         }
@@ -87,7 +87,7 @@ namespace JALVINO.WMS.Application
 
                 // Null means the procedure has no input parameters, which selects the GetData
                 // overload that takes no parameters.
-                SqlParameter[] parameters = tems.Count > 0 ? tems.ToArray() : null;
+                SqlParameter[] parameters = sqlparams.Count > 0 ? sqlparams.ToArray() : null;
                 if (!string.IsNullOrEmpty(sbError.ToString()))
                 {
                     throw new Exception(sbError.ToString());
@@ -127,11 +127,10 @@ namespace JALVINO.WMS.Application
                         FROM   sys.procedures pr WITH(NOLOCK)
                                LEFT JOIN sys.parameters params WITH(NOLOCK) ON pr.object_id = params.object_id AND params.is_output = '0'
                         WHERE  pr.type = 'P' AND pr.name = @pr_name";
-            SqlParameter[] tem = {
+            SqlParameter[] sqlparams = {
                 new SqlParameter("pr_name",spName)
             };
-            DataTable rows = DBHelper.GetData(sql, tem);
-            return rows;
+            return DBHelper.GetData(sql, sqlparams);
         }
 
         /// <summary>
@@ -224,7 +223,7 @@ namespace JALVINO.WMS.Application
                             // path.
                             if (item.flow_id == 0 && item.org_real_qty == 0)
                             {
-                                SqlParameter[] parameters =
+                                SqlParameter[] insertParameters =
                             {
                                 new SqlParameter("@sheet_no",item.sheet_no ?? string.Empty),
                                 new SqlParameter("@voucher_no",item.voucher_no ?? string.Empty),
@@ -238,7 +237,7 @@ namespace JALVINO.WMS.Application
                                 ,new SqlParameter("@auto_custno",item.auto_custno ?? string.Empty)
                                 ,new SqlParameter("@auto_dbranchno",item.auto_dbranchno ?? string.Empty)
                             };
-                                dic.Add(parameters, @"exec pr_fjxt_insert_jh_detail 
+                                dic.Add(insertParameters, @"exec pr_fjxt_insert_jh_detail 
                                                                 @sheet_no=@sheet_no,
                                                                 @voucher_no=@voucher_no,
                                                                 @d_branch_no=@d_branch_no,
@@ -254,14 +253,14 @@ namespace JALVINO.WMS.Application
                                 continue;
                             }
 
-                            SqlParameter[] parameters1 = {
+                            SqlParameter[] updateParameters = {
                                 new SqlParameter("@flow_id",item.flow_id),
                                 new SqlParameter("@sheet_no",item.sheet_no ?? string.Empty),
                                 new SqlParameter("@real_qty",item.real_qty ?? 0m),
                                 new SqlParameter("@large_qty",item.large_qty ?? 0m),
                                 new SqlParameter("@item_state",item.item_state ?? string.Empty),
                             };
-                            dic.Add(parameters1, @"exec pr_fjxt_update_jh_detail 
+                            dic.Add(updateParameters, @"exec pr_fjxt_update_jh_detail 
                                                                 @sheet_no=@sheet_no,
     	                                                        @real_qty=@real_qty,
     	                                                        @large_qty=@large_qty,
@@ -304,7 +303,7 @@ namespace JALVINO.WMS.Application
             // running in file-name order.
             FileInfo[] files = folder.GetFiles("*.sql");
 
-            var INIUpdate = new Dictionary<string, string>();
+            var executedFiles = new Dictionary<string, string>();
 
             using (var sqlTran = DBHelper.BeginSQLTrans())
             using (sqlTran.Connection)
@@ -316,7 +315,7 @@ namespace JALVINO.WMS.Application
                         ExecuteSqlFile(file.FullName, sqlTran);
                         // A file is recorded only after it runs without throwing, so the count
                         // equals the number of completed files.
-                        INIUpdate.Add(file.Name, "ok");
+                        executedFiles.Add(file.Name, "ok");
                     }
                     sqlTran.Commit();
                 }
@@ -326,7 +325,7 @@ namespace JALVINO.WMS.Application
                 }
             }
 
-            return (files.Length == INIUpdate.Count);
+            return (files.Length == executedFiles.Count);
         }
 
         /// <summary>
@@ -350,9 +349,9 @@ namespace JALVINO.WMS.Application
                         {
                             if (sqlList.Count > 0)
                             {
-                                sqlText = String.Join("\n", sqlList.ToArray()); ;
+                                sqlText = String.Join("\n", sqlList.ToArray());
 
-                                if (CanExcute(sqlText))
+                                if (CanExecute(sqlText))
                                 {
                                     DBHelper.ExecuteSql(sqlText, sqlTran);
                                 }
@@ -373,7 +372,7 @@ namespace JALVINO.WMS.Application
                     {
                         sqlText = String.Join("\n", sqlList.ToArray());
 
-                        if (CanExcute(sqlText))
+                        if (CanExecute(sqlText))
                         {
                             DBHelper.ExecuteSql(sqlText, sqlTran);
                         }
@@ -384,12 +383,12 @@ namespace JALVINO.WMS.Application
             catch (Exception e)
             {
                 // The SQL text is cut to 200 characters so the error message stays readable.
-                string length = sqlText.Length > 200 ? (sqlText.Substring(0, 200) + " ...") : sqlText;
-                throw new Exception($"数据库升级异常！\n脚本文件:{sqlFilePath} \nSQL语句:{length} \n错误信息:{e.Message}");
+                string shortSql = sqlText.Length > 200 ? (sqlText.Substring(0, 200) + " ...") : sqlText;
+                throw new Exception($"数据库升级异常！\n脚本文件:{sqlFilePath} \nSQL语句:{shortSql} \n错误信息:{e.Message}");
             }
         }
 
-        private bool CanExcute(string sql)
+        private bool CanExecute(string sql)
         {
             return true;
         }
