@@ -84,7 +84,7 @@ namespace JALVINO.WMS.Application
             byte[] byteTime = BitConverter.GetBytes(DateTime.UtcNow.ToBinary());
             // Encoding.ASCII turns any non-ASCII character in client_id into '?', so two ids that
             // differ only in such characters give the same middle part of the token.
-            byte[] clientIdBytes = System.Text.Encoding.ASCII.GetBytes(request.client_id);
+            byte[] clientIdBytes = Encoding.ASCII.GetBytes(request.client_id);
             byte[] randomBytes = new byte[32];
             using (var rng = new RNGCryptoServiceProvider())
             {

@@ -23,7 +23,7 @@ namespace JALVINO.WMS.Application
                 errorMsg = "";
                 StringBuilder sbSql = new StringBuilder();
                 string funcProcedure = "select func_procedure from t_api_func(nolock) where func_id=@func_id";
-                string procedureName = JALVINO.WMS.Common.SIString.TryStr(DBHelper.GetSingle(funcProcedure, new SqlParameter("@func_id", func)));
+                string procedureName = SIString.TryStr(DBHelper.GetSingle(funcProcedure, new SqlParameter("@func_id", func)));
                 if (string.IsNullOrEmpty(procedureName))
                 {
                     throw new Exception("获取方法失败,请确认func值是否正确");
@@ -137,7 +137,7 @@ namespace JALVINO.WMS.Application
         /// Inserts every line inside one transaction. Each flow_id returned by the procedure
         /// (ret_flag '1') is written back onto its item, and the list is returned as a table.
         /// </summary>
-        public System.Data.DataTable InsertPickingItemsFJXT(List<PickingVoucherDetail> list, out string errorMsg)
+        public DataTable InsertPickingItemsFJXT(List<PickingVoucherDetail> list, out string errorMsg)
         {
             errorMsg = string.Empty;
             using (var sqlTran = DBHelper.BeginSQLTrans())
@@ -338,7 +338,7 @@ namespace JALVINO.WMS.Application
             string sqlText = "";
             try
             {
-                using (StreamReader reader = new StreamReader(sqlFilePath, System.Text.Encoding.Default))
+                using (StreamReader reader = new StreamReader(sqlFilePath, Encoding.Default))
                 {
                     List<string> sqlList = new List<string>();
 
